@@ -123,7 +123,7 @@ namespace ELLEDEX.DungeonSystem
 
             SetModifierEnabled(_eModifier, eModifierMilestoneSO, bNewEnabledState);
 
-            FXConstants constants = MonoBehaviourSingleton<GameConstants.GameConstants>.Instance.FXConstants;
+            FXConstants constants = MonoBehaviourSingleton<MM.GameConstants.GameConstants>.Instance.FXConstants;
 
             AudioClipData modifierChangedSfx = bNewEnabledState ? constants.EnableDungeonModifierSfx : constants.DisableDungeonModifierSfx;
             MonoBehaviourSingleton<GameplaySFXHelper>.Instance.PlayOneShot(modifierChangedSfx, null, null);

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
-using WelroRix.Singletons;
-using WelroRix.Unity.EventManager;
-using ELLEDEX.DropFramework;
-using ELLEDEX.TaskSystem;
+using LB_Utility.Singletons;
+using LB_Utility.Unity.EventManager;
+using MM.DropFramework;
+using MM.TaskSystem;
 using UnityEngine;
 
 namespace ELLEDEX.DungeonSystem.Tasks

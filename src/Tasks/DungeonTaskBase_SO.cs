@@ -1,4 +1,4 @@
-using ELLEDEX.TaskSystem;
+using MM.TaskSystem;
 
 namespace ELLEDEX.DungeonSystem.Tasks
 {

@@ -1,8 +1,8 @@
-using WelroRix.Singletons;
-using WelroRix.Unity.EventManager;
-using ELLEDEX.Encounter;
-using ELLEDEX.Encounter.DataConditions;
-using ELLEDEX.TaskSystem;
+using LB_Utility.Singletons;
+using LB_Utility.Unity.EventManager;
+using MM.Encounter;
+using MM.Encounter.DataConditions;
+using MM.TaskSystem;
 using UnityEngine;
 
 namespace ELLEDEX.DungeonSystem.Tasks

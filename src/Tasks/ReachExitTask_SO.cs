@@ -1,11 +1,10 @@
-using WelroRix.Singletons;
-using WelroRix.Unity.EventManager;
-using ELLEDEX.Common.Events;
-using ELLEDEX.DataConditions;
-using ELLEDEX.Entities;
-using ELLEDEX.Entities.DataConditions;
-using ELLEDEX.Entities.PossessionSystem;
-using ELLEDEX.TaskSystem;
+using LB_Utility.Singletons;
+using LB_Utility.Unity.EventManager;
+using MM.DataConditions;
+using MM.Entities;
+using MM.Entities.DataConditions;
+using MM.Entities.PossessionSystem;
+using MM.TaskSystem;
 using UnityEngine;
 
 namespace ELLEDEX.DungeonSystem.Tasks

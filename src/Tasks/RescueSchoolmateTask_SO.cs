@@ -1,6 +1,6 @@
-using WelroRix.Singletons;
-using WelroRix.Unity.EventManager;
-using ELLEDEX.TaskSystem;
+using LB_Utility.Singletons;
+using LB_Utility.Unity.EventManager;
+using MM.TaskSystem;
 using UnityEngine;
 
 namespace ELLEDEX.DungeonSystem.Tasks
