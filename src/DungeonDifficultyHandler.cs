@@ -128,10 +128,6 @@ namespace ELLEDEX.DungeonSystem
             AudioClipData modifierChangedSfx = bNewEnabledState ? constants.EnableDungeonModifierSfx : constants.DisableDungeonModifierSfx;
             MonoBehaviourSingleton<GameplaySFXHelper>.Instance.PlayOneShot(modifierChangedSfx, null, null);
 
-            // Only this path refreshes the combined flag; SetModifierEnabled on its own leaves it
-            // stale.
-            m_allModifiersActive.RuntimeValue = bAllModifiersActive;
-
             return bNewEnabledState;
         }
 
@@ -141,8 +137,8 @@ namespace ELLEDEX.DungeonSystem
         }
 
         /// <summary>
-        /// Updates save data, the matching variable and the count in that order, so the event
-        /// reports the new total.
+        /// Updates save data, the matching variable, the combined flag and the count in that order,
+        /// so the event reports the new total.
         /// </summary>
         public void SetModifierEnabled(DungeonModifier _eModifier, ProgressionMilestoneBase_SO _milestoneSO, bool _bEnabled)
         {
@@ -168,6 +164,7 @@ namespace ELLEDEX.DungeonSystem
                     break;
             }
 
+            m_allModifiersActive.RuntimeValue = bAllModifiersActive;
             UpdateActiveModifierAmount();
         }
 
@@ -226,7 +223,7 @@ namespace ELLEDEX.DungeonSystem
 
         /// <summary>
         /// Skips modifiers already on, so the save data and change event are only touched for real
-        /// changes. The combined flag is not refreshed here.
+        /// changes.
         /// </summary>
         public void EnableAllUnlockedModifiers()
         {

@@ -10,8 +10,7 @@ namespace ELLEDEX.DungeonSystem
 	public class TutorialHandler : MonoBehaviour
 	{
 		/// <summary>
-		/// The constructor sets both flags to the same value, so starting in the tutorial also
-		/// marks the exit room as reached.
+		/// The exit room is only reached through OnTutorialExitRoomEntered.
 		/// </summary>
 		public struct TutorialStateData
 		{
@@ -21,7 +20,7 @@ namespace ELLEDEX.DungeonSystem
 			public TutorialStateData(bool _bInTutorial)
 			{
 				m_bInTutorial     = _bInTutorial;
-				m_bReachedExitRoom = _bInTutorial;
+				m_bReachedExitRoom = false;
 			}
 		}
 
