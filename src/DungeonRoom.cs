@@ -486,7 +486,8 @@ namespace ELLEDEX.DungeonSystem
 				return;
 			}
 
-			for (int i = 0; i < m_liRoomEntities.Count; i++)
+			// Backwards, as each destroyed entity leaves the list at once.
+			for (int i = m_liRoomEntities.Count - 1; i >= 0; i--)
 			{
 				if(_bOnlyHostileEntities)
 				{
