@@ -121,11 +121,13 @@ public class RoomTests
 		Assert.False(bHolds(content.m_dictUndiscoveredContent, hidden));
 
 		room.SetCurrentRoom(true);
-		MapMarkerConstants.s_MapMarkerObjectInitialized(unwatched, true);
-		Assert.True(bHolds(content.m_dictDiscoveredContent, unwatched));
+		Entity inSight = SpawnEntity(_bWithLineOfSight: true);
+		inSight.gameObject.GetComponent<LineOfSightObject>().SetInPlayerLineOfSight(true);
+		MapMarkerConstants.s_MapMarkerObjectInitialized(inSight, false);
+		Assert.True(bHolds(content.m_dictDiscoveredContent, inSight));
 		unwatched.Set("m_eMapMarkerType", MapMarkerType.None);
 		MapMarkerConstants.s_MapMarkerObjectUpdated(unwatched);
-		Assert.False(bHolds(content.m_dictDiscoveredContent, unwatched));
+		Assert.False(bHolds(content.m_dictUndiscoveredContent, unwatched));
 
 		hidden.DestroyEntity(new EntityDestroyData(EntityDestroyData.DestroyReason.Died), false);
 		Assert.False(bHolds(content.m_dictDiscoveredContent, hidden));
