@@ -281,8 +281,14 @@ namespace ELLEDEX.DungeonSystem
 			}
 
 			// Removing first lets a changed marker type re-sort it, and a type of None drops it
-			// entirely.
+			// entirely. Its old line-of-sight listener goes with it, so a re-add watches it once.
 			m_roomContent.RemoveFromContent(_mapMarker);
+			ILineOfSightObject losObject = _mapMarker.goOwner.GetComponent<ILineOfSightObject>();
+			if (losObject != null)
+			{
+				losObject.OnLineOfSightVisibilityChanged -= OnLineOfSightOfObjectChanged;
+				m_liRegisteredLoSObjects.Remove(losObject);
+			}
 			if (_mapMarker.eMapMarkerType != MapMarkerType.None)
 			{
 				AddMapMarkerToRoomContent(_mapMarker);
