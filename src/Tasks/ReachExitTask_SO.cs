@@ -22,16 +22,15 @@ namespace ELLEDEX.DungeonSystem.Tasks
         {
             // Player one's controller is used without a null check, so it must exist when the task
             // starts. Player two is optional.
-            var playerOneController = EntityPossessionManager.Instance.GetPlayerController(0);
-            m_playerOneEntity = playerOneController.CurrentPossessedEntity;
+            var playerController = EntityPossessionManager.Instance.GetPlayerController(0);
+            m_playerOneEntity = playerController.CurrentPossessedEntity;
 
-            // The variable is reused for player two's controller.
-            playerOneController = EntityPossessionManager.Instance.GetPlayerController(1);
-            if (playerOneController != null)
+            playerController = EntityPossessionManager.Instance.GetPlayerController(1);
+            if (playerController != null)
             {
-                m_playerTwoEntity = playerOneController.CurrentPossessedEntity;
+                m_playerTwoEntity = playerController.CurrentPossessedEntity;
             }
-            UnityEventManager<DungeonEvent>.Instance.AddListener<DungeonRoomChangedEvent>(OnDungeonFloorChanged);
+            UnityEventManager<DungeonEvent>.Instance.AddListener<DungeonRoomChangedEvent>(OnDungeonRoomChanged);
             if (m_failureCondition.bHasConditions)
             {
                 // Both players share one condition list and one callback, so either player meeting
@@ -54,7 +53,7 @@ namespace ELLEDEX.DungeonSystem.Tasks
             }
         }
         
-        private void OnDungeonFloorChanged(DungeonRoomChangedEvent _event)
+        private void OnDungeonRoomChanged(DungeonRoomChangedEvent _event)
         {
             // Only rooms of type Exit count; each entry into one adds 1.
             if (_event.m_enteredRoom.eDungeonRoomType == DungeonRoom.DungeonRoomType.Exit)
@@ -75,7 +74,7 @@ namespace ELLEDEX.DungeonSystem.Tasks
         /// </summary>
         public override void Dispose()
         {
-            UnityEventManager<DungeonEvent>.Instance.RemoveListener<DungeonRoomChangedEvent>(OnDungeonFloorChanged);
+            UnityEventManager<DungeonEvent>.Instance.RemoveListener<DungeonRoomChangedEvent>(OnDungeonRoomChanged);
             m_failureCondition.Dispose();
         }
     }
