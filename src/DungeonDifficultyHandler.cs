@@ -112,16 +112,16 @@ namespace ELLEDEX.DungeonSystem
         /// </summary>
         public bool bToggleModifier(DungeonModifier _eModifier)
         {
-            ProgressionMilestoneBase_SO eModifierMilestoneSO = GetModifierMilestone(_eModifier);
-            if (eModifierMilestoneSO == null)
+            ProgressionMilestoneBase_SO modifierMilestoneSO = GetModifierMilestone(_eModifier);
+            if (modifierMilestoneSO == null)
                 return false;
 
-            bool bMilestoneCurrentlyUnlocked = ProgressionSaveData.bIsProgressionMilestoneUnlocked(eModifierMilestoneSO);
+            bool bMilestoneCurrentlyUnlocked = ProgressionSaveData.bIsProgressionMilestoneUnlocked(modifierMilestoneSO);
             // Uses the saved milestone, not the bool variable, so the toggle follows the save data
             // if the two ever differ.
             bool bNewEnabledState = !bMilestoneCurrentlyUnlocked;
 
-            SetModifierEnabled(_eModifier, eModifierMilestoneSO, bNewEnabledState);
+            SetModifierEnabled(_eModifier, modifierMilestoneSO, bNewEnabledState);
 
             FXConstants constants = MonoBehaviourSingleton<MM.GameConstants.GameConstants>.Instance.FXConstants;
 
