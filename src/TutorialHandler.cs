@@ -31,7 +31,7 @@ namespace ELLEDEX.DungeonSystem
 
 		public static event Action<TutorialStateData> OnEnteredTutorialExitRoomEvent = null;
 
-		private TutorialStateData TutorialState;
+		private TutorialStateData m_tutorialState;
 
 		[SerializeField] private bool m_bSetInTutorialOnAwake;
 
@@ -67,7 +67,7 @@ namespace ELLEDEX.DungeonSystem
 			}
 
 			PlayerSpellHandler.s_bForceDrawWand = true;
-			TutorialState = new TutorialStateData(GameStateManager.bInTutorial);
+			m_tutorialState = new TutorialStateData(GameStateManager.bInTutorial);
 
 			if(m_bSetInTutorialOnAwake)
 			{
@@ -77,13 +77,13 @@ namespace ELLEDEX.DungeonSystem
 
 		public void SetInTutorial(bool _bInTutorial)
 		{
-			TutorialState.m_bInTutorial = _bInTutorial;
+			m_tutorialState.m_bInTutorial = _bInTutorial;
 			GameStateManager.SetInTutorial(_bInTutorial);
 			// Both players, by indices 0 and 1, get god mode for as long as the tutorial lasts.
 			EnableGodMode(0, _bInTutorial);
 			EnableGodMode(1, _bInTutorial);
 
-			OnTutorialStateChangedEvent?.Invoke(TutorialState);
+			OnTutorialStateChangedEvent?.Invoke(m_tutorialState);
 		}
 
 		public void OnFirstSpellAcquired()
@@ -93,7 +93,7 @@ namespace ELLEDEX.DungeonSystem
 
 		public void OnTutorialExitRoomEntered()
 		{
-			TutorialState.m_bReachedExitRoom = true;
+			m_tutorialState.m_bReachedExitRoom = true;
 			EnableGodMode(0, false);
 			EnableGodMode(1, false);
 			// At the exit room god mode ends and both players are restored with a value of 100
@@ -102,7 +102,7 @@ namespace ELLEDEX.DungeonSystem
 			RestorePlayer(1);
 
 			MonoBehaviourSingleton<GameplaySFXHelper>.Instance.PlayOneShot(m_showHealthSfx);
-			OnEnteredTutorialExitRoomEvent?.Invoke(TutorialState);
+			OnEnteredTutorialExitRoomEvent?.Invoke(m_tutorialState);
 		}
 
 		private void RestorePlayer(int _iPlayerIndex)
