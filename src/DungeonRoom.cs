@@ -329,14 +329,14 @@ namespace ELLEDEX.DungeonSystem
 
 			for (int i = 0; i < _event.m_liDropData.Count; i++)
 			{
-				RuntimeDropData dropBase = _event.m_liDropData[i];
-				if (dropBase.m_bCanDropFromPool)
+				RuntimeDropData dropData = _event.m_liDropData[i];
+				if (dropData.m_bCanDropFromPool)
 				{
-					for (int j = 0; j < dropBase.m_liDropObjects.Count; j++)
+					for (int j = 0; j < dropData.m_liDropObjects.Count; j++)
 					{
 						// The index runs over m_liDropObjects but reads m_liSpawnedDropObjects, so
 						// both lists are expected to hold the same count.
-						DropObject dropObject = dropBase.m_liSpawnedDropObjects[j];
+						DropObject dropObject = dropData.m_liSpawnedDropObjects[j];
 						if (dropObject == null)
 						{
 							continue;
